@@ -1,0 +1,30 @@
+using System.Collections.Generic;
+using CarPooling;
+using Path;
+using Signs.Behaviour;
+using UnityEngine;
+
+namespace Signs.Impl
+{
+    public class TurnLeftSign : SignPlaced, ICarBehaviour, IRoutingRule
+    {
+        private float _threshold = 0.15f;
+
+        public void OnCarReach(Car car, Segment targetSegment, List<Segment> incomingSegments,
+            CarPoolManager poolManager)
+        {
+        }
+
+        public void ModifySegments(Segment targetSegment, ref List<Segment> outgoing)
+        {
+            // Keeps only exits with a negative cross product, meaning a left turn relative to the
+            // current direction. Straight and right exits are removed.
+            outgoing.RemoveAll(s => Cross(s.Direction, targetSegment.Direction) >= 0f);
+        }
+
+        public static float Cross(Vector2 a, Vector2 b)
+        {
+            return a.x * b.y - a.y * b.x;
+        }
+    }
+}
