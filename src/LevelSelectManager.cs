@@ -21,6 +21,9 @@ public class LevelSelectManager : MonoBehaviour
 
     private void Awake()
     {
+        // Read back, since loading a level's scene replaces this panel.
+        lastLoadedLevel = PlayerPrefs.GetString(LastLevelKey);
+        backButton.onClick.AddListener(Hide);
         BuildUI();
         // Panel starts inactive until Show() is called.
         gameObject.SetActive(false);
@@ -97,6 +100,8 @@ public class LevelSelectManager : MonoBehaviour
         }
 
         lastLoadedLevel = config.sceneName;
+        PlayerPrefs.SetString(LastLevelKey, lastLoadedLevel);
+        PlayerPrefs.Save();
         SceneManager.LoadScene(config.sceneName);
     }
 
@@ -120,7 +125,7 @@ public class LevelSelectManager : MonoBehaviour
         if (firstUnlocked != null)
         {
             lastLoadedLevel = firstUnlocked.sceneName;
-            // The fallback choice is written to PlayerPrefs and saved before the scene changes.
+            // As in LoadLevel, the choice is written to PlayerPrefs and saved before the scene changes.
             PlayerPrefs.SetString(LastLevelKey, lastLoadedLevel);
             PlayerPrefs.Save();
             SceneManager.LoadScene(lastLoadedLevel);
