@@ -47,6 +47,11 @@ namespace Game.Tests
             Assert.True(new HashSet<Segment> { LaneAt(0.1f, 1.5f), LaneAt(-0.1f, -1.5f), LaneAt(1.5f, -0.1f), LaneAt(-1.5f, 0.1f) }
                 .SetEquals(Graph.Instance.GetOutgoingSegments(westIn)));
 
+            var anyLane = Enumerable.Range(0, 100).Select(_ => Graph.Instance.GetRandomSegment()).Distinct().ToList();
+            Assert.Equal(8, anyLane.Count);
+            Assert.Equal(anyLane.Where(s => s.IsSpawnPoint).ToHashSet(),
+                Enumerable.Range(0, 60).Select(_ => Graph.Instance.GetRandomSpawnPointSegment()).ToHashSet());
+
             Segment uTurn = LaneAt(-1.5f, 0.1f);
             var taken = Enumerable.Range(0, 60).Select(_ => Graph.Instance.GetRandomOutgoingSegment(westIn)).ToList();
             Assert.DoesNotContain(uTurn, taken);

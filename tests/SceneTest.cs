@@ -16,16 +16,18 @@ namespace Game.Tests
 {
     public abstract class SceneTest : IDisposable
     {
+        private readonly DirectoryInfo _prefs = Directory.CreateTempSubdirectory();
+
         protected SceneTest()
         {
-            EngineHost.PlayerPrefsFile = System.IO.Path.Combine(System.IO.Path.GetTempPath(), Guid.NewGuid() + ".prefs");
+            EngineHost.PlayerPrefsFile = System.IO.Path.Combine(_prefs.FullName, "PlayerPrefs");
             EngineHost.ScenesRequested.Clear();
         }
 
         public void Dispose()
         {
             EngineHost.UnloadScene();
-            File.Delete(EngineHost.PlayerPrefsFile);
+            _prefs.Delete(true);
         }
 
         /// <summary>
