@@ -23,6 +23,14 @@ namespace Example
             return new PointerEventData { position = Input.mousePosition };
         }
 
+        /// <summary>Drags a menu entry onto a world point; returns the sign it placed, if any.</summary>
+        public static SignPlaced Drop(SignUI entry, Vector2 worldPoint)
+        {
+            var before = UnityEngine.Object.FindObjectsByType<SignPlaced>(FindObjectsSortMode.None);
+            entry.OnEndDrag(PointerAt(worldPoint));
+            return UnityEngine.Object.FindObjectsByType<SignPlaced>(FindObjectsSortMode.None).Except(before).SingleOrDefault();
+        }
+
         private static string Lane(Segment segment) => $"{segment.From.Position}->{segment.To.Position}";
 
         public static void Main()
@@ -38,10 +46,11 @@ namespace Example
             Console.WriteLine($"tooltip shown after leaving: {level.TooltipPanel.gameObject.activeSelf}");
 
             Console.WriteLine("== Drag signs onto the lanes into the crossing");
+            var placed = new List<SignPlaced>();
             foreach ((int entry, Vector2 drop) in new[] { (0, new Vector2(-1f, -0.25f)), (1, new Vector2(0.25f, -1f)), (2, new Vector2(-0.25f, 1.6f)) })
             {
-                entries[entry].OnEndDrag(PointerAt(drop));
-                SignPlaced sign = FindSignAt(drop);
+                SignPlaced sign = Drop(entries[entry], drop);
+                placed.Add(sign);
                 Console.WriteLine($"{sign?.GetType().Name ?? "nothing"} placed at {sign?.transform.position} on {(sign == null ? "-" : Lane(sign.Segment))}, progress {sign?.Progress:F2}; amount left {entries[entry].Amount}");
             }
 
@@ -69,7 +78,7 @@ namespace Example
             Console.WriteLine($"== Stop the simulation; menu visible: {level.MenuAnimator.GetBool("Visible")}");
 
             Console.WriteLine("== Click the GiveWay sign to remove it");
-            SignPlaced giveWay = FindSignAt(new Vector2(-1f, -0.25f));
+            SignPlaced giveWay = placed[0];
             EngineHost.SetMouse(giveWay.transform.position, true);
             giveWay.OnMouseOver();
             EngineHost.Frame(FrameTime);
@@ -87,9 +96,5 @@ namespace Example
             Console.WriteLine("== Continue");
             level.LevelSelect.LoadLastLevel();
         }
-
-        private static SignPlaced FindSignAt(Vector2 drop) =>
-            UnityEngine.Object.FindObjectsByType<SignPlaced>(FindObjectsSortMode.None)
-                .FirstOrDefault(s => Vector2.Distance(s.transform.position, drop) < 0.3f);
     }
 }

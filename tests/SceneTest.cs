@@ -72,12 +72,7 @@ namespace Game.Tests
             return lane;
         }
 
-        protected static SignPlaced Drop(SignUI entry, float x, float y)
-        {
-            var before = UnityEngine.Object.FindObjectsByType<SignPlaced>(FindObjectsSortMode.None);
-            entry.OnEndDrag(Program.PointerAt(new Vector2(x, y)));
-            return UnityEngine.Object.FindObjectsByType<SignPlaced>(FindObjectsSortMode.None).Except(before).SingleOrDefault();
-        }
+        protected static SignPlaced Drop(SignUI entry, float x, float y) => Program.Drop(entry, new Vector2(x, y));
 
         /// <summary>A car from the pool, put on the given lane at full speed at once.</summary>
         protected static Car Drive(Level level, Segment lane, bool invincible = false)
