@@ -36,9 +36,18 @@ namespace Signs
         {
             // Clicks are ignored while the simulation runs, so signs can only be removed while it
             // is stopped.
-            Events.StartSimulation += () => _disabled = true;
-            Events.StopSimulation += () => _disabled = false;
+            Events.StartSimulation += StartSimulation;
+            Events.StopSimulation += StopSimulation;
         }
+
+        private void OnDisable()
+        {
+            Events.StartSimulation -= StartSimulation;
+            Events.StopSimulation -= StopSimulation;
+        }
+
+        private void StartSimulation() => _disabled = true;
+        private void StopSimulation() => _disabled = false;
 
         public void Init(Path.Segment segment, float progress, SignUI signUI)
         {

@@ -17,9 +17,9 @@ namespace Signs.Impl
 
         public void ModifySegments(Segment targetSegment, ref List<Segment> outgoing)
         {
-            // Keeps only exits with a negative cross product, meaning a left turn relative to the
-            // current direction. Straight and right exits are removed.
-            outgoing.RemoveAll(s => Cross(s.Direction, targetSegment.Direction) >= 0f);
+            // Keeps only exits with a cross product below minus the threshold, meaning a left turn
+            // relative to the current direction. Straight and right exits are removed.
+            outgoing.RemoveAll(s => Cross(s.Direction, targetSegment.Direction) >= -_threshold);
         }
 
         public static float Cross(Vector2 a, Vector2 b)

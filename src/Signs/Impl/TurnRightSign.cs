@@ -17,9 +17,9 @@ namespace Signs.Impl
 
         public void ModifySegments(Segment targetSegment, ref List<Segment> outgoing)
         {
-            // Keeps only exits with a positive cross product, meaning a right turn. Straight
-            // exits, where the cross product is 0, are removed as well.
-            outgoing.RemoveAll(s => Cross(s.Direction, targetSegment.Direction) <= 0f);
+            // Keeps only exits with a cross product above the threshold, meaning a right turn.
+            // Straight exits, where the cross product is near 0, are removed as well.
+            outgoing.RemoveAll(s => Cross(s.Direction, targetSegment.Direction) <= _threshold);
         }
 
         public static float Cross(Vector2 a, Vector2 b)
