@@ -126,34 +126,34 @@ namespace Path
 
         public List<Segment> GetIncomingSegments(Segment targetSegment)
         {
-            List<Segment> outgoing = new List<Segment>();
+            List<Segment> incoming = new List<Segment>();
             foreach (Segment seg in _segments)
             {
                 if (seg.To.Equals(targetSegment.To))
                 {
-                    outgoing.Add(seg);
+                    incoming.Add(seg);
                 }
             }
 
-            return outgoing;
+            return incoming;
         }
 
-        public Segment GetRandomOutgoingSegment(Segment outgoing)
+        public Segment GetRandomOutgoingSegment(Segment targetSegment)
         {
-            List<Segment> outgoingSegments = GetOutgoingSegments(outgoing);
+            List<Segment> outgoingSegments = GetOutgoingSegments(targetSegment);
 
             // Each sign on this segment can rewrite the candidate list in turn; later signs see
             // the earlier result.
             if (SignPlacedManager.Instance != null)
             {
-                List<SignPlaced> signPlacedList = SignPlacedManager.Instance.GetSignPlacedForSegment(outgoing);
+                List<SignPlaced> signPlacedList = SignPlacedManager.Instance.GetSignPlacedForSegment(targetSegment);
                 foreach (SignPlaced signPlaced in signPlacedList)
                 {
-                    signPlaced.RoutingRule.ModifySegments(outgoing, ref outgoingSegments);
+                    signPlaced.RoutingRule.ModifySegments(targetSegment, ref outgoingSegments);
                 }
             }
 
-            Node nodeToAvoid = outgoing.From;
+            Node nodeToAvoid = targetSegment.From;
             // Drops lanes leading straight back to where the car came from, but only when there is
             // a choice, so a dead end still allows turning back.
             if (nodeToAvoid != null && outgoingSegments.Count > 1)
