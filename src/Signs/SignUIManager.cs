@@ -16,8 +16,8 @@ namespace Signs
         {
             foreach (var signData in signDatabase.Signs)
             {
-                var i = Instantiate(signDatabase.Prefab, container).GetComponent<SignUI>();
-                i.Init(signData.DisplayName, signData.Description, signData.Sprite, signData.Amount, signData.WorldPrefab);
+                var signUI = Instantiate(signDatabase.Prefab, container).GetComponent<SignUI>();
+                signUI.Init(signData.DisplayName, signData.Description, signData.Sprite, signData.Amount, signData.WorldPrefab);
             }
         }
     }
