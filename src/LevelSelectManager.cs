@@ -58,15 +58,12 @@ public class LevelSelectManager : MonoBehaviour
             if (icon != null)
                 icon.sprite = levelConfig.previewIcon;
 
-            var btn = buttonGO.GetComponentInChildren<Button>();
-            btn.enabled = true;
+            button.enabled = true;
             button.interactable = !levelConfig.isLocked;
-
-            LevelConfig captured = levelConfig;
 
             button.onClick.AddListener(() =>
             {
-                LoadLevel(captured);
+                LoadLevel(levelConfig);
             });
         }
     }

@@ -71,8 +71,7 @@ namespace Path
 
                 Node from = nodeMap[sc.from];
                 Node to = nodeMap[sc.to];
-                bool isSpawn = sc.IsSpawnPoint;
-                _segments.Add(new Segment(from, to, isSpawn));
+                _segments.Add(new Segment(from, to, sc.IsSpawnPoint));
             }
 
             if (_segments.Count == 0)

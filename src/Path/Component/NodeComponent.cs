@@ -7,7 +7,7 @@ namespace Path.Component
     /// </summary>
     public class NodeComponent : MonoBehaviour
     {
-        public Vector2 Position => (Vector2)transform.position;
+        public Vector2 Position => transform.position;
 
         private void OnDrawGizmos()
         {
