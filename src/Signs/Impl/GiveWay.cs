@@ -14,7 +14,7 @@ namespace Signs.Impl
     /// </summary>
     public class GiveWay : SignPlaced, ICarBehaviour, IRoutingRule
     {
-        // List for keeping track on all the cars effected by this sign.
+        // List for keeping track of all the cars affected by this sign.
         private readonly List<Car> _waitingCars = new();
         private Coroutine _waitCoroutine;
 
@@ -60,9 +60,6 @@ namespace Signs.Impl
                         // Distance left to the segment end. For example, with Progress 0.75 on a
                         // 40-unit segment it is 10, which blocks when Speed is at least 10.
                         if ((1 - c.Progress) * c.ActiveSegment.Distance > blockingDistance)
-                            return false;
-
-                        if (c.Stopped)
                             return false;
 
                         return true;

@@ -14,7 +14,7 @@ namespace Signs.Impl
     /// </summary>
     public class StopSign : SignPlaced, ICarBehaviour, IRoutingRule
     {
-        // List for keeping track on all the cars effected by this sign.
+        // List for keeping track of all the cars affected by this sign.
         private readonly List<Car> _stoppedCars = new();
         private Coroutine _stopCoroutine;
 
