@@ -7,11 +7,11 @@ namespace Path
 {
     public class CarManager : MonoBehaviour
     {
+        [SerializeField] private CarPoolManager carPoolManager;
         /// <summary>
         /// Each entry in carDatabase is picked with equal chance, so repeated entries spawn more
         /// often.
         /// </summary>
-        [SerializeField] private CarPoolManager carPoolManager;
         [SerializeField] private CarDatabase carDatabase;
         [SerializeField] private float spawnInterval = 1.0f;
         /// <summary>
